@@ -67,7 +67,7 @@ namespace AxiomScreensaver
 
         protected override void OnHandleDestroyed(EventArgs e)
         {
-            _timer.Dispose();
+            _timer.Stop();
             OpenGlFunctions.wglMakeCurrent(IntPtr.Zero, IntPtr.Zero);
             OpenGlFunctions.wglDeleteContext(_context);
             ReleaseDC(Handle, _dc);
