@@ -74,10 +74,8 @@ namespace AxiomScreensaver.Tests
             {
                 foreach (Rectangle display in displays)
                 {
-                    using (Bitmap part = whole.Clone(display, whole.PixelFormat))
-                    {
-                        Assert.Equal(Pixels(part), Pixels(Frame("axiom-root", display, canvas, 13f)));
-                    }
+                    Assert.Equal(Pixels(whole.Clone(display, whole.PixelFormat)),
+                                 Pixels(Frame("axiom-root", display, canvas, 13f)));
                 }
             }
             // Pi draws the whole image on every display.
