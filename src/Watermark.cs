@@ -147,11 +147,11 @@ namespace AxiomScreensaver
 
                 // Padding on each side covers the 7 px outline pen, which reaches 3.5 px beyond
                 // the glyph edge, plus spare room for anti-aliasing, giving 13 px.
-                int px = (int)Math.Ceiling(7d) + 6;
+                int pad = 7 + 6;
                 // Bitmap width is the measured text width plus padding on both sides. Example: a
                 // 500.2 px measurement gives 501 + 26 = 527 px.
-                int bw = (int)Math.Ceiling(m.Width) + px * 2;
-                int bh = (int)Math.Ceiling(m.Height) + px * 2;
+                int bw = (int)Math.Ceiling(m.Width) + pad * 2;
+                int bh = (int)Math.Ceiling(m.Height) + pad * 2;
 
                 Bitmap bmp = new Bitmap(bw, bh, PixelFormat.Format32bppArgb);
                 using (Graphics g = Graphics.FromImage(bmp))
@@ -166,7 +166,7 @@ namespace AxiomScreensaver
                     // The path uses the same GenericTypographic format as the measurement, so the
                     // glyphs fit the measured box.
                     path.AddString(Text, font.FontFamily, (int)FontStyle.Bold,
-                                   72f, new PointF(px, px), StringFormat.GenericTypographic);
+                                   72f, new PointF(pad, pad), StringFormat.GenericTypographic);
                     // Outline first: crisp uniform stroke.
                     g.DrawPath(stroke, path);
                     // Fill on top of the same geometry: anti-aliased fill.
