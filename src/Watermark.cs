@@ -42,12 +42,12 @@ namespace AxiomScreensaver
             // screensaver plays unobstructed.
             if (time >= 12f) return;
 
-            float wiggleA = (float)Math.Sin(time * 0.85);  // subtle size/alpha pulse
-            float wiggleB = (float)Math.Sin(time * 0.55);  // subtle vertical drift
+            float pulse = (float)Math.Sin(time * 0.85);  // subtle size/alpha pulse
+            float drift = (float)Math.Sin(time * 0.55);  // subtle vertical drift
 
             // Height is 3% of the screen, kept within 20 to 46 px. Example: at 1080 px that is
             // 32.4 px, scaled by up to ±3.5% by the pulse.
-            float quadH = Clamp(screenH * 0.03f, 20f, 46f) * (1f + 0.035f * wiggleA);
+            float quadH = Clamp(screenH * 0.03f, 20f, 46f) * (1f + 0.035f * pulse);
             // Width follows the bitmap's aspect ratio so the glyphs are never stretched.
             float quadW = quadH * ((float)_texW / _texH);
 
@@ -57,7 +57,7 @@ namespace AxiomScreensaver
             float rightPx = screenW - gap;
             // Adding to bottomPx moves the mark down in pixel space. The drift is at most 6% of
             // quadH, which is smaller than the minimum 14 px gap, so the mark stays on screen.
-            float bottomPx = screenH - gap + wiggleB * (quadH * 0.06f);
+            float bottomPx = screenH - gap + drift * (quadH * 0.06f);
             float leftPx = rightPx - quadW;
             float topPx = bottomPx - quadH;
 
@@ -71,9 +71,9 @@ namespace AxiomScreensaver
             // Envelope: full strength until 10.5 s, then a linear
             // fade-out to zero at 12 s.
             float env = time > 10.5f ? (12f - time) / 1.5f : 1f;
-            // Alpha swings between 0.37 and 0.63 at full strength. It shares wiggleA with the
-            // height pulse, so the size and the opacity rise and fall together.
-            float a = (0.5f + 0.13f * wiggleA) * env;
+            // Alpha swings between 0.37 and 0.63 at full strength. The height uses the same
+            // pulse, so the size and the opacity rise and fall together.
+            float a = (0.5f + 0.13f * pulse) * env;
 
             // Stateless quad: unbind any leftover GLSL program and
             // explicitly set the colour.
